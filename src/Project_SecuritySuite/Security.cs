@@ -341,6 +341,10 @@ namespace Bralerio.Shared
                 strKey = strKey + this.SEED_KEY_BASE;
                 strKey = strKey.Substring(0, 0x18);
                 buffer = encoding.GetBytes(strKey);
+                if (buffer.Length != 0x20)
+                {
+                    Array.Resize(ref buffer, 0x18);
+                }
                 return buffer;
             }
             catch
@@ -365,6 +369,7 @@ namespace Bralerio.Shared
                 strKey = strKey.PadRight(8, ' ');
                 strKey = strKey.Substring(0, 8);
                 buffer = encoding.GetBytes(strKey);
+                Array.Resize(ref buffer, 8);
                 return buffer;
             }
             catch

@@ -21,6 +21,7 @@ namespace Bralerio.Tests
             Assert.Equal(Text, this.security.Decrypt("abcdefgh", cipherText));
             Assert.Equal(Text, this.security.Decrypt64("abcdefgh", this.security.Encrypt64("abcdefgh", Text)));
             Assert.Equal(this.security.Encrypt("ABCDEFGH", Text), this.security.Encrypt(" abcdefghXYZ", Text));
+            Assert.Equal(Text, this.security.Decrypt("Müller", this.security.Encrypt("Müller", Text)));
 
             string otherText = null;
             try
@@ -38,6 +39,8 @@ namespace Bralerio.Tests
         {
             Assert.Equal(Text, this.security.Decrypt256("my key", this.security.Encrypt256("my key", Text)));
             Assert.Equal(Text, this.security.Decrypt256("", this.security.Encrypt256("", Text)));
+            Assert.Equal(Text, this.security.Decrypt256("Müller", this.security.Encrypt256("Müller", Text)));
+            Assert.Equal("B0B8GcJHW8J0nJ1phnR7iw==", this.security.Encrypt256("ÄÄÄÄÄÄÄÄ", "hello"));
             Assert.Equal(
                 this.security.Encrypt256("123456789012345678901234", Text),
                 this.security.Encrypt256("123456789012345678901234AND MORE", Text));
