@@ -22,7 +22,7 @@ namespace Bralerio.Shared
             UTF8Encoding encoding = null;
             byte[] byteKeys = null;
             byte[] buffer = null;
-            MemoryStream stream = null;
+            MemoryStream memoryStream = null;
             string str = "";
             SymmetricAlgorithm algorithm = null;
 
@@ -31,12 +31,12 @@ namespace Bralerio.Shared
                 byteKeys = this.GetByteKeys64(strKey);
                 encoding = new UTF8Encoding();
                 buffer = Convert.FromBase64String(strString);
-                stream = new MemoryStream();
+                memoryStream = new MemoryStream();
                 algorithm = new DESCryptoServiceProvider();
-                CryptoStream stream2 = new CryptoStream(stream, algorithm.CreateDecryptor(byteKeys, this.VECTOR_IV_64), CryptoStreamMode.Write);
-                stream2.Write(buffer, 0, buffer.Length);
-                stream2.FlushFinalBlock();
-                str = encoding.GetString(stream.ToArray());
+                CryptoStream cryptoStream = new CryptoStream(memoryStream, algorithm.CreateDecryptor(byteKeys, this.VECTOR_IV_64), CryptoStreamMode.Write);
+                cryptoStream.Write(buffer, 0, buffer.Length);
+                cryptoStream.FlushFinalBlock();
+                str = encoding.GetString(memoryStream.ToArray());
                 return str;
             }
             catch
@@ -48,23 +48,23 @@ namespace Bralerio.Shared
                 encoding = null;
                 byteKeys = null;
                 buffer = null;
-                stream = null;
+                memoryStream = null;
                 algorithm = null;
             }
         }
 
         internal void DecryptFile256(string strKey, string fileNameInput, string fileNameOutput)
         {
-            Stream stream = null;
-            Stream stream2 = null;
-            MemoryStream stream3 = null;
+            Stream inputStream = null;
+            Stream outputStream = null;
+            MemoryStream memoryStream = null;
 
             try
             {
-                stream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                stream2 = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
-                stream3 = this.DecryptStream256(strKey, stream);
-                stream3.WriteTo(stream2);
+                inputStream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
+                outputStream = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
+                memoryStream = this.DecryptStream256(strKey, inputStream);
+                memoryStream.WriteTo(outputStream);
             }
             catch
             {
@@ -72,15 +72,15 @@ namespace Bralerio.Shared
             }
             finally
             {
-                if (stream != null)
+                if (inputStream != null)
                 {
-                    stream.Close();
+                    inputStream.Close();
                 }
-                if (stream2 != null)
+                if (outputStream != null)
                 {
-                    stream2.Close();
+                    outputStream.Close();
                 }
-                stream3 = null;
+                memoryStream = null;
             }
         }
 
@@ -89,25 +89,25 @@ namespace Bralerio.Shared
             byte[] byteKeys256 = null;
             byte[] buffer = null;
             int count = 0;
-            CryptoStream stream = null;
-            MemoryStream stream2 = null;
+            CryptoStream cryptoStream = null;
+            MemoryStream memoryStream = null;
             SymmetricAlgorithm rijndaelManaged = null;
 
             try
             {
                 buffer = new byte[0x3e8];
                 byteKeys256 = this.GetByteKeys256(strKey);
-                stream2 = new MemoryStream();
+                memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
-                stream = new CryptoStream(stream2, rijndaelManaged.CreateDecryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
+                cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateDecryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
                 inputStream.Position = 0L;
                 while ((count = inputStream.Read(buffer, 0, 0x3e8)) > 0)
                 {
-                    stream.Write(buffer, 0, count);
+                    cryptoStream.Write(buffer, 0, count);
                 }
-                stream.FlushFinalBlock();
-                stream2.Flush();
-                return stream2;
+                cryptoStream.FlushFinalBlock();
+                memoryStream.Flush();
+                return memoryStream;
             }
             catch
             {
@@ -116,7 +116,7 @@ namespace Bralerio.Shared
             finally
             {
                 rijndaelManaged = null;
-                stream = null;
+                cryptoStream = null;
                 byteKeys256 = null;
                 buffer = null;
             }
@@ -127,8 +127,8 @@ namespace Bralerio.Shared
             UTF8Encoding encoding = null;
             byte[] byteKeys256 = null;
             byte[] buffer = null;
-            MemoryStream stream = null;
-            CryptoStream stream2 = null;
+            MemoryStream memoryStream = null;
+            CryptoStream cryptoStream = null;
             string str = "";
             SymmetricAlgorithm rijndaelManaged = null;
 
@@ -137,12 +137,12 @@ namespace Bralerio.Shared
                 byteKeys256 = this.GetByteKeys256(strKey);
                 encoding = new UTF8Encoding();
                 buffer = Convert.FromBase64String(strString);
-                stream = new MemoryStream();
+                memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
-                stream2 = new CryptoStream(stream, rijndaelManaged.CreateDecryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
-                stream2.Write(buffer, 0, buffer.Length);
-                stream2.FlushFinalBlock();
-                str = encoding.GetString(stream.ToArray());
+                cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateDecryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
+                cryptoStream.Write(buffer, 0, buffer.Length);
+                cryptoStream.FlushFinalBlock();
+                str = encoding.GetString(memoryStream.ToArray());
                 return str;
             }
             catch
@@ -154,9 +154,9 @@ namespace Bralerio.Shared
                 encoding = null;
                 byteKeys256 = null;
                 buffer = null;
-                stream = null;
+                memoryStream = null;
                 rijndaelManaged = null;
-                stream2 = null;
+                cryptoStream = null;
             }
         }
 
@@ -177,8 +177,8 @@ namespace Bralerio.Shared
             UTF8Encoding encoding = null;
             byte[] byteKeys = null;
             byte[] bytes = null;
-            MemoryStream stream = null;
-            CryptoStream stream2 = null;
+            MemoryStream memoryStream = null;
+            CryptoStream cryptoStream = null;
             string str = "";
             SymmetricAlgorithm algorithm = null;
 
@@ -187,12 +187,12 @@ namespace Bralerio.Shared
                 byteKeys = this.GetByteKeys64(strKey);
                 encoding = new UTF8Encoding();
                 bytes = encoding.GetBytes(strString);
-                stream = new MemoryStream();
+                memoryStream = new MemoryStream();
                 algorithm = new DESCryptoServiceProvider();
-                stream2 = new CryptoStream(stream, algorithm.CreateEncryptor(byteKeys, this.VECTOR_IV_64), CryptoStreamMode.Write);
-                stream2.Write(bytes, 0, bytes.Length);
-                stream2.FlushFinalBlock();
-                str = Convert.ToBase64String(stream.ToArray());
+                cryptoStream = new CryptoStream(memoryStream, algorithm.CreateEncryptor(byteKeys, this.VECTOR_IV_64), CryptoStreamMode.Write);
+                cryptoStream.Write(bytes, 0, bytes.Length);
+                cryptoStream.FlushFinalBlock();
+                str = Convert.ToBase64String(memoryStream.ToArray());
                 return str;
             }
             catch
@@ -204,24 +204,24 @@ namespace Bralerio.Shared
                 encoding = null;
                 byteKeys = null;
                 bytes = null;
-                stream = null;
+                memoryStream = null;
                 algorithm = null;
-                stream2 = null;
+                cryptoStream = null;
             }
         }
 
         internal void EncryptFile256(string strKey, string fileNameInput, string fileNameOutput)
         {
-            Stream stream = null;
-            Stream stream2 = null;
-            MemoryStream stream3 = null;
+            Stream inputStream = null;
+            Stream outputStream = null;
+            MemoryStream memoryStream = null;
 
             try
             {
-                stream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
-                stream2 = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
-                stream3 = this.EncryptStream256(strKey, stream);
-                stream3.WriteTo(stream2);
+                inputStream = this.OpenFile(fileNameInput, FileMode.Open, FileAccess.Read);
+                outputStream = this.OpenFile(fileNameOutput, FileMode.Create, FileAccess.Write);
+                memoryStream = this.EncryptStream256(strKey, inputStream);
+                memoryStream.WriteTo(outputStream);
             }
             catch
             {
@@ -229,42 +229,42 @@ namespace Bralerio.Shared
             }
             finally
             {
-                if (stream != null)
+                if (inputStream != null)
                 {
-                    stream.Close();
+                    inputStream.Close();
                 }
-                if (stream2 != null)
+                if (outputStream != null)
                 {
-                    stream2.Close();
+                    outputStream.Close();
                 }
-                stream3 = null;
+                memoryStream = null;
             }
         }
 
         internal MemoryStream EncryptStream256(string strKey, Stream inputStream)
         {
             byte[] byteKeys256 = null;
-            MemoryStream stream = null;
+            MemoryStream memoryStream = null;
             byte[] buffer = null;
             int count = 0;
             SymmetricAlgorithm rijndaelManaged = null;
-            CryptoStream stream2 = null;
+            CryptoStream cryptoStream = null;
 
             try
             {
                 buffer = new byte[0x3e8];
                 byteKeys256 = this.GetByteKeys256(strKey);
-                stream = new MemoryStream();
+                memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
-                stream2 = new CryptoStream(stream, rijndaelManaged.CreateEncryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
+                cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateEncryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
                 inputStream.Position = 0L;
                 while ((count = inputStream.Read(buffer, 0, 0x3e8)) > 0)
                 {
-                    stream2.Write(buffer, 0, count);
+                    cryptoStream.Write(buffer, 0, count);
                 }
-                stream2.FlushFinalBlock();
-                stream.Flush();
-                return stream;
+                cryptoStream.FlushFinalBlock();
+                memoryStream.Flush();
+                return memoryStream;
             }
             catch
             {
@@ -274,7 +274,7 @@ namespace Bralerio.Shared
             {
                 byteKeys256 = null;
                 rijndaelManaged = null;
-                stream2 = null;
+                cryptoStream = null;
                 buffer = null;
             }
         }
@@ -284,8 +284,8 @@ namespace Bralerio.Shared
             UTF8Encoding encoding = null;
             byte[] byteKeys256 = null;
             byte[] bytes = null;
-            MemoryStream stream = null;
-            CryptoStream stream2 = null;
+            MemoryStream memoryStream = null;
+            CryptoStream cryptoStream = null;
             string str = "";
             SymmetricAlgorithm rijndaelManaged = null;
 
@@ -294,12 +294,12 @@ namespace Bralerio.Shared
                 byteKeys256 = this.GetByteKeys256(strKey);
                 encoding = new UTF8Encoding();
                 bytes = encoding.GetBytes(strString);
-                stream = new MemoryStream();
+                memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
-                stream2 = new CryptoStream(stream, rijndaelManaged.CreateEncryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
-                stream2.Write(bytes, 0, bytes.Length);
-                stream2.FlushFinalBlock();
-                str = Convert.ToBase64String(stream.ToArray());
+                cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateEncryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
+                cryptoStream.Write(bytes, 0, bytes.Length);
+                cryptoStream.FlushFinalBlock();
+                str = Convert.ToBase64String(memoryStream.ToArray());
                 return str;
             }
             catch
@@ -311,9 +311,9 @@ namespace Bralerio.Shared
                 encoding = null;
                 byteKeys256 = null;
                 bytes = null;
-                stream = null;
+                memoryStream = null;
                 rijndaelManaged = null;
-                stream2 = null;
+                cryptoStream = null;
             }
         }
 
