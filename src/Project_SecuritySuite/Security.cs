@@ -13,8 +13,8 @@ namespace Bralerio.Shared
         internal Security()
         {
             this.SEED_KEY_BASE = "PLACEHOLDER_SEED_KEY_024";
-            this.VECTOR_IV_64 = new byte[] { 170, 0xbb, 0xcc, 0xdd, 0xee, 0xff, 0x12, 120 };
-            this.VECTOR_IV_256 = new byte[] { 0x77, 1, 0x1f, 0xc0, 0xe8, 0xf1, 0x39, 0x91, 120, 60, 0x39, 0x8d, 0x72, 0x87, 0x8b, 0xb6 };
+            this.VECTOR_IV_64 = new byte[] { 0xaa, 0xbb, 0xcc, 0xdd, 0xee, 0xff, 0x12, 0x78 };
+            this.VECTOR_IV_256 = new byte[] { 0x77, 0x01, 0x1f, 0xc0, 0xe8, 0xf1, 0x39, 0x91, 0x78, 0x3c, 0x39, 0x8d, 0x72, 0x87, 0x8b, 0xb6 };
         }
 
         internal string Decrypt(string strKey, string strString)
@@ -95,13 +95,13 @@ namespace Bralerio.Shared
 
             try
             {
-                buffer = new byte[0x3e8];
+                buffer = new byte[1000];
                 byteKeys256 = this.GetByteKeys256(strKey);
                 memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
                 cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateDecryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
                 inputStream.Position = 0L;
-                while ((count = inputStream.Read(buffer, 0, 0x3e8)) > 0)
+                while ((count = inputStream.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     cryptoStream.Write(buffer, 0, count);
                 }
@@ -252,13 +252,13 @@ namespace Bralerio.Shared
 
             try
             {
-                buffer = new byte[0x3e8];
+                buffer = new byte[1000];
                 byteKeys256 = this.GetByteKeys256(strKey);
                 memoryStream = new MemoryStream();
                 rijndaelManaged = new RijndaelManaged();
                 cryptoStream = new CryptoStream(memoryStream, rijndaelManaged.CreateEncryptor(byteKeys256, this.VECTOR_IV_256), CryptoStreamMode.Write);
                 inputStream.Position = 0L;
-                while ((count = inputStream.Read(buffer, 0, 0x3e8)) > 0)
+                while ((count = inputStream.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     cryptoStream.Write(buffer, 0, count);
                 }
@@ -339,11 +339,11 @@ namespace Bralerio.Shared
                 encoding = new UTF8Encoding();
                 strKey = strKey.Trim().ToUpper();
                 strKey = strKey + this.SEED_KEY_BASE;
-                strKey = strKey.Substring(0, 0x18);
+                strKey = strKey.Substring(0, 24);
                 buffer = encoding.GetBytes(strKey);
-                if (buffer.Length != 0x20)
+                if (buffer.Length != 32)
                 {
-                    Array.Resize(ref buffer, 0x18);
+                    Array.Resize(ref buffer, 24);
                 }
                 return buffer;
             }
